@@ -26,7 +26,7 @@ public class DiaryTests : IDisposable
     {
       timer.Tick += (s, e) =>
       {
-        foreach (Form box in Application.OpenForms.Cast<Form>().ToList()) { captions.Add(box.Text); box.Close(); }
+        foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList()) { captions.Add(box.Text); box.Close(); }
       };
       timer.Start();
       job();
@@ -106,6 +106,25 @@ public class DiaryTests : IDisposable
     // An empty password is written as NULL.
     Assert.Equal(new[] { "成功" }, Boxes(() => new _database_ChangePwd("new", "")));
     Assert.Single(Entries());
+  }
+
+  [Fact]
+  public void MainWindowCreatesADiaryAndListsAnAddedEntry()
+  {
+    users.Add("window");
+    using (MainForm form = new MainForm())
+    {
+      form.Show();
+      TextBox[] boxes = form.Controls.OfType<TextBox>().ToArray();
+      Func<string, List<string>> click = text => Boxes(() => form.Controls.OfType<Button>().Single(b => b.Text == text).PerformClick());
+      boxes[0].Text = "window";
+      boxes[1].Text = "pw";
+      Assert.Empty(click("新建"));
+      boxes[3].Text = "一";
+      boxes[4].Text = "第一篇";
+      Assert.Equal(new[] { "提示" }, click("添加"));
+      Assert.Equal(new[] { boxes[2].Text + "  一" }, form.Controls.OfType<ListBox>().Single().Items.Cast<string>());
+    }
   }
 
   [Fact]
