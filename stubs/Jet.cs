@@ -108,11 +108,13 @@ namespace System.Data.OleDb
 namespace ADODB
 {
   public enum ConnectModeEnum { adModeUnknown = 0, adModeShareExclusive = 12 }
+  public enum ObjectStateEnum { adStateClosed = 0, adStateOpen = 1 }
 
   public class Connection
   {
     internal SqliteConnection Sqlite;
     public ConnectModeEnum Mode { get; set; }
+    public int State { get { return (int)(Sqlite == null ? ObjectStateEnum.adStateClosed : ObjectStateEnum.adStateOpen); } }
 
     public void Open(string ConnectionString, string UserID, string Password, int Options)
     {
@@ -134,7 +136,7 @@ namespace ADODB
       RecordsAffected = Jet.JetFile.Execute(Sqlite, "update MSysPassword set pwd = ?", m.Groups[2].Value);
     }
 
-    public void Close() { Sqlite.Close(); }
+    public void Close() { Sqlite.Close(); Sqlite = null; }
   }
 }
 

@@ -10,6 +10,7 @@ namespace BelraTia
     {
         public bool AddItems(string Time, string Title, string Article, bool IsSilence)
         {
+            System.Data.OleDb.OleDbConnection con = null;
             try
             {
                 System.Data.OleDb.OleDbConnectionStringBuilder builder = new System.Data.OleDb.OleDbConnectionStringBuilder();
@@ -18,7 +19,7 @@ namespace BelraTia
                 builder["Jet OLEDB:Database Password"] = HelloWorld.PassWord ?? "";
                 builder["Jet OLEDB:Engine Type"] = 5;
                 string conString = builder.ConnectionString;
-                System.Data.OleDb.OleDbConnection con = new System.Data.OleDb.OleDbConnection(conString);
+                con = new System.Data.OleDb.OleDbConnection(conString);
                 con.Open();
                 System.Data.OleDb.OleDbCommand cmd = con.CreateCommand();
                 // A time already in the table violates the primary key, and the insert fails into
@@ -36,6 +37,7 @@ namespace BelraTia
             }
             catch (Exception ex)
             {
+                if (con != null) con.Close();
                 // Returns false on any error; with IsSilence set, the caller gets no other sign of
                 // the failure.
                 if (!IsSilence) { MessageBox.Show(ex.Message, "出错", MessageBoxButtons.OK, MessageBoxIcon.Error); }

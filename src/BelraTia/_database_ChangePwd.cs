@@ -11,6 +11,7 @@ namespace BelraTia
     /// </summary>
     public _database_ChangePwd(string OldPwd, string NewPwd)
     {
+      ADODB.Connection con = null;
       try
       {
         System.Data.OleDb.OleDbConnectionStringBuilder builder = new System.Data.OleDb.OleDbConnectionStringBuilder();
@@ -21,7 +22,7 @@ namespace BelraTia
         // Jet expects the new password first and the old one second; an empty value is written as
         // NULL.
         string conChangePsw = "ALTER DATABASE PASSWORD " + QuotePassword(NewPwd) + " " + QuotePassword(OldPwd);
-        ADODB.Connection con = new ADODB.Connection();
+        con = new ADODB.Connection();
         // Jet allows the password to be changed only while the database is opened exclusively, so
         // any other open connection makes this fail.
         con.Mode = ADODB.ConnectModeEnum.adModeShareExclusive;
@@ -35,6 +36,7 @@ namespace BelraTia
       }
       catch (Exception e)
       {
+        if (con != null && con.State != (int)ADODB.ObjectStateEnum.adStateClosed) con.Close();
         MessageBox.Show(e.Message, "出错", MessageBoxButtons.OK, MessageBoxIcon.Error);
       }
     }

@@ -16,6 +16,8 @@ namespace BelraTia
      public bool CommandDone;
      public _database_ConnectAndRead()
      {
+       System.Data.OleDb.OleDbConnection con = null;
+       System.Data.OleDb.OleDbDataReader rd = null;
        try
        {
          System.Data.OleDb.OleDbConnectionStringBuilder builder = new System.Data.OleDb.OleDbConnectionStringBuilder();
@@ -24,12 +26,12 @@ namespace BelraTia
          builder["Jet OLEDB:Database Password"] = HelloWorld.PassWord ?? "";
          builder["Jet OLEDB:Engine Type"] = 5;
          string conString = builder.ConnectionString;
-         System.Data.OleDb.OleDbConnection con = new System.Data.OleDb.OleDbConnection(conString);
+         con = new System.Data.OleDb.OleDbConnection(conString);
          con.Open();
          System.Data.OleDb.OleDbCommand cmd = con.CreateCommand();
          // No ORDER BY, so rows come back in whatever order Jet returns them.
          cmd.CommandText = "select 时间,标题,正文 from 爱日记";
-         System.Data.OleDb.OleDbDataReader rd = cmd.ExecuteReader();
+         rd = cmd.ExecuteReader();
          while (rd.Read())
          {
            // Convert.ToString turns a DBNull field into an empty string, so no element is null.
@@ -42,6 +44,8 @@ namespace BelraTia
        }
        catch(Exception ex)
        {
+         if (rd != null) rd.Close();
+         if (con != null) con.Close();
          MessageBox.Show(ex.Message, "出错", MessageBoxButtons.OK, MessageBoxIcon.Error);
          // Rows read before the failure stay in ArrayInfo even though CommandDone is false.
          CommandDone = false;

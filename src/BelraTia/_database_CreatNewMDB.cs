@@ -19,12 +19,13 @@ namespace BelraTia
       builder["Jet OLEDB:Engine Type"] = 5;
       string conString = builder.ConnectionString;
       ADOX.Catalog cat = new ADOX.Catalog();
+      ADODB.Connection con = null;
       try
       {
         // Fails if the file already exists, which sends control to the message box.
         cat.Create(conString);    //创建好以后，此库没有任何用户表。
 
-        ADODB.Connection con = new ADODB.Connection();
+        con = new ADODB.Connection();
         con.Open(conString, null, null, -1);
 
         cat.ActiveConnection = con;  //激活这个 Catalog 对象，下面用这个Catalog对象新建用户表。
@@ -54,6 +55,7 @@ namespace BelraTia
       }
       catch (Exception e)
       {
+        if (con != null && con.State != (int)ADODB.ObjectStateEnum.adStateClosed) con.Close();
         MessageBox.Show(e.Message, "出错", MessageBoxButtons.OK, MessageBoxIcon.Error);
       }
     }

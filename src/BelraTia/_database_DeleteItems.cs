@@ -12,6 +12,7 @@ namespace BelraTia
     {
         public bool DeleteItems(string OldTime, bool IsSilence)
         {
+            System.Data.OleDb.OleDbConnection con = null;
             try
             {
                 System.Data.OleDb.OleDbConnectionStringBuilder builder = new System.Data.OleDb.OleDbConnectionStringBuilder();
@@ -21,7 +22,7 @@ namespace BelraTia
                 builder["Jet OLEDB:Engine Type"] = 5;
                 string conString = builder.ConnectionString;
 
-                System.Data.OleDb.OleDbConnection con = new System.Data.OleDb.OleDbConnection(conString);
+                con = new System.Data.OleDb.OleDbConnection(conString);
                 con.Open();
                 System.Data.OleDb.OleDbCommand cmd = con.CreateCommand();
                 // Matches on 时间 exactly, so at most one row goes; a time with no match deletes
@@ -37,6 +38,7 @@ namespace BelraTia
             }
             catch (Exception ex)
             {
+                if (con != null) con.Close();
                 // Any failure, including a wrong password or missing file, returns false;
                 // IsSilence only suppresses the message boxes.
                 if (IsSilence == false) { MessageBox.Show(ex.Message, "出错", MessageBoxButtons.OK, MessageBoxIcon.Error); }

@@ -11,6 +11,7 @@ namespace BelraTia
     {
         public bool EditItems(string OldTime, string Title, string Article, bool IsSilence)
         {
+            System.Data.OleDb.OleDbConnection con = null;
             try
             {
                 System.Data.OleDb.OleDbConnectionStringBuilder builder = new System.Data.OleDb.OleDbConnectionStringBuilder();
@@ -20,7 +21,7 @@ namespace BelraTia
                 builder["Jet OLEDB:Engine Type"] = 5;
                 string conString = builder.ConnectionString;
 
-                System.Data.OleDb.OleDbConnection con = new System.Data.OleDb.OleDbConnection(conString);
+                con = new System.Data.OleDb.OleDbConnection(conString);
                 con.Open();
                 System.Data.OleDb.OleDbCommand cmd = con.CreateCommand();
                 // Placeholders are positional: title, then body, then the time in the WHERE
@@ -38,6 +39,7 @@ namespace BelraTia
             }
             catch (Exception ex)
             {
+                if (con != null) con.Close();
                 if (IsSilence == false) { MessageBox.Show(ex.Message, "出错", MessageBoxButtons.OK, MessageBoxIcon.Error); }
                 return false;
             }
