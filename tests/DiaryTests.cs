@@ -6,7 +6,7 @@ using System.Windows.Forms;
 using BelraTia;
 using Xunit;
 
-// HelloWorld is static, so the tests run one at a time.
+// CurrentUser is static, so the tests run one at a time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 public class DiaryTests : IDisposable
@@ -34,12 +34,12 @@ public class DiaryTests : IDisposable
     return captions;
   }
 
-  /// <summary>Sets HelloWorld as the login does and creates the diary.</summary>
+  /// <summary>Sets CurrentUser as the login does and creates the diary.</summary>
   private void NewDiary(string user, string password)
   {
     users.Add(user);
-    HelloWorld.UserName = user;
-    HelloWorld.PassWord = password;
+    CurrentUser.UserName = user;
+    CurrentUser.PassWord = password;
     Assert.Empty(Boxes(() => new _database_CreatNewMDB()));
   }
 
@@ -99,9 +99,9 @@ public class DiaryTests : IDisposable
     NewDiary("password", "old");
     Add("2026-01-01 08:00", "一", "第一篇");
     Assert.Equal(new[] { "成功" }, Boxes(() => new _database_ChangePwd("old", "new")));
-    Assert.Equal("new", HelloWorld.PassWord);
+    Assert.Equal("new", CurrentUser.PassWord);
     Assert.Single(Entries());
-    HelloWorld.PassWord = "old";
+    CurrentUser.PassWord = "old";
     Assert.Null(Entries());
     // An empty password is written as NULL.
     Assert.Equal(new[] { "成功" }, Boxes(() => new _database_ChangePwd("new", "")));
@@ -156,7 +156,7 @@ public class DiaryTests : IDisposable
   {
     NewDiary("bracket", "old");
     Assert.Equal(new[] { "出错" }, Boxes(() => new _database_ChangePwd("old", "a]b")));
-    Assert.Equal("old", HelloWorld.PassWord);
+    Assert.Equal("old", CurrentUser.PassWord);
     Assert.Empty(Entries());
   }
 }

@@ -41,7 +41,7 @@ namespace BelraTia
 
             newPasswordBox = Box("新密码", 10, 385, 120);
             Button("随机", 200, 385, (s, e) => newPasswordBox.Text = new Welsario.RandString().getRandomString(8));
-            Button("修改密码", 290, 385, (s, e) => new _database_ChangePwd(HelloWorld.PassWord, newPasswordBox.Text));
+            Button("修改密码", 290, 385, (s, e) => new _database_ChangePwd(CurrentUser.PassWord, newPasswordBox.Text));
         }
 
         /// <summary>A labelled text box at x, y.</summary>
@@ -64,8 +64,8 @@ namespace BelraTia
 
         private void LogIn(bool create)
         {
-            HelloWorld.UserName = userBox.Text;
-            HelloWorld.PassWord = passwordBox.Text;
+            CurrentUser.UserName = userBox.Text;
+            CurrentUser.PassWord = passwordBox.Text;
             if (create) new _database_CreatNewMDB();
             Read();
         }

@@ -6,7 +6,7 @@ namespace BelraTia
   class _database_ChangePwd
   {
     /// <summary>
-    /// Changes the database password and updates HelloWorld.PassWord only if the ALTER statement
+    /// Changes the database password and updates CurrentUser.PassWord only if the ALTER statement
     /// succeeds.
     /// </summary>
     public _database_ChangePwd(string OldPwd, string NewPwd)
@@ -16,7 +16,7 @@ namespace BelraTia
       {
         System.Data.OleDb.OleDbConnectionStringBuilder builder = new System.Data.OleDb.OleDbConnectionStringBuilder();
         builder.Provider = "Microsoft.Jet.OLEDB.4.0";
-        builder.DataSource = Application.StartupPath + "\\" + HelloWorld.UserName + ".mdb";
+        builder.DataSource = Application.StartupPath + "\\" + CurrentUser.UserName + ".mdb";
         builder["Jet OLEDB:Database password"] = OldPwd ?? "";
         string conString = builder.ConnectionString;
         // Jet expects the new password first and the old one second; an empty value is written as
@@ -31,7 +31,7 @@ namespace BelraTia
         object RecordsAffected;
         con.Execute(conChangePsw, out RecordsAffected, -1);
         con.Close();
-        HelloWorld.PassWord = NewPwd;
+        CurrentUser.PassWord = NewPwd;
         MessageBox.Show("新密码已经生效！", "成功", MessageBoxButtons.OK, MessageBoxIcon.Information);
       }
       catch (Exception e)

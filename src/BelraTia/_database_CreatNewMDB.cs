@@ -12,10 +12,10 @@ namespace BelraTia
     {
       System.Data.OleDb.OleDbConnectionStringBuilder builder = new System.Data.OleDb.OleDbConnectionStringBuilder();
       builder.Provider = "Microsoft.Jet.OLEDB.4.0";
-      builder.DataSource = Application.StartupPath + "\\" + HelloWorld.UserName + ".mdb";
+      builder.DataSource = Application.StartupPath + "\\" + CurrentUser.UserName + ".mdb";
       // The password is set at creation, so the later reads and writes must supply the same
-      // HelloWorld.PassWord.
-      builder["Jet OLEDB:Database Password"] = HelloWorld.PassWord ?? "";
+      // CurrentUser.PassWord.
+      builder["Jet OLEDB:Database Password"] = CurrentUser.PassWord ?? "";
       builder["Jet OLEDB:Engine Type"] = 5;
       string conString = builder.ConnectionString;
       ADOX.Catalog cat = new ADOX.Catalog();

@@ -16,8 +16,8 @@ namespace BelraTia
             {
                 System.Data.OleDb.OleDbConnectionStringBuilder builder = new System.Data.OleDb.OleDbConnectionStringBuilder();
                 builder.Provider = "Microsoft.Jet.OLEDB.4.0";
-                builder.DataSource = Application.StartupPath + "\\" + HelloWorld.UserName + ".mdb";
-                builder["Jet OLEDB:Database Password"] = HelloWorld.PassWord ?? "";
+                builder.DataSource = Application.StartupPath + "\\" + CurrentUser.UserName + ".mdb";
+                builder["Jet OLEDB:Database Password"] = CurrentUser.PassWord ?? "";
                 builder["Jet OLEDB:Engine Type"] = 5;
                 string conString = builder.ConnectionString;
 

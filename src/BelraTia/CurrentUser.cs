@@ -7,7 +7,7 @@ namespace BelraTia
   /// Holds the current user's name and database password; every database class builds its file path
   /// and connection from these.
   /// </summary>
-  public static class HelloWorld  //请求权限。
+  public static class CurrentUser  //请求权限。
   {
      #region  UserName
         private static string username;
